@@ -23,7 +23,7 @@ namespace solviTec
         }
 
 
-        internal string getResult(string section)
+        public string getResult(string section)
         {
 
             // Returns "259" when the file is missing, unreadable or has no matching line.
@@ -46,9 +46,7 @@ namespace solviTec
                             // matches overwrite earlier ones.
                             if (line.StartsWith(section))
                             {
-                                // Replace removes every occurrence of the prefix, not only the
-                                // leading one.
-                                result = line.Replace(section,"");
+                                result = line.Substring(section.Length);
                             }
 
                         }
