@@ -104,7 +104,7 @@ namespace MelneVel
                 String folderPath;
 
                 // Removes the file name, so C:\logs\setup.log gives C:\logs\ as the folder.
-                folderPath = installLog.Replace(subSplit[subSplit.Length - 1],"");
+                folderPath = installLog.Substring(0, installLog.Length - subSplit[subSplit.Length - 1].Length);
 
                 if (Directory.Exists(folderPath))
                 {
